@@ -1,0 +1,8 @@
+namespace PackSizeEmailGenerator
+{
+    class DataBlock
+    {
+        internal string data { get; set; }
+        internal string size { get; set; }
+    }
+}

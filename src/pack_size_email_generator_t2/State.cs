@@ -1,0 +1,9 @@
+namespace PackSizeEmailGenerator
+{
+    enum currentstate
+    {
+        PreFileBlock,
+        FileBlock,
+        PostFileBlock,
+    }
+}
