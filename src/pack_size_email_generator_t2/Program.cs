@@ -9,9 +9,9 @@ namespace PackSizeEmailGenerator
     static class Globals
     {
         static internal string toolsBase = Environment.GetEnvironmentVariable("RS_TOOLSROOT");
-        static internal string prefixLocation = Path.Combine(toolsBase, "script\\util\\BuildDept\\GTA5_PackSizeEmailer\\prefixes.txt");
-        static internal string tableTemplateLocation = Path.Combine(toolsBase, "script\\util\\BuildDept\\GTA5_PackSizeEmailer\\tabletemplate.html");
-        static internal string rowTemplateLocation = Path.Combine(toolsBase, "script\\util\\BuildDept\\GTA5_PackSizeEmailer\\rowtemplate.html");
+        static internal string prefixLocation = Path.Combine(toolsBase, "script/util/BuildDept/GTA5_PackSizeEmailer/prefixes.txt");
+        static internal string tableTemplateLocation = Path.Combine(toolsBase, "script/util/BuildDept/GTA5_PackSizeEmailer/tabletemplate.html");
+        static internal string rowTemplateLocation = Path.Combine(toolsBase, "script/util/BuildDept/GTA5_PackSizeEmailer/rowtemplate.html");
         static internal int NumberOfPrefixes { get; set; }
         static internal Dictionary<string, string> prefixes { get; set; }
     }
@@ -82,7 +82,7 @@ namespace PackSizeEmailGenerator
                         //If name has not been set we'll just take a name from the filename
                         if( name == "" )
                         {
-                            name = file.Split('\\').Last().Replace("_ng.txt",String.Empty);
+                            name = file.Split('\\', '/').Last().Replace("_ng.txt",String.Empty);
                         }
 
                         
