@@ -47,6 +47,7 @@ namespace PackSizeEmailGenerator.Tests
                 "# Files\nx64/audio/sfx/weapons.rpf Size: 700\nno size here\n");
 
             string output = Run(ShippedToolsRoot(), work, "patch1_ng.txt", "reports/patch2_ng.txt", "missing_ng.txt");
+            Directory.Delete(work, true);
 
             Assert.Contains("<p><b>patch1</b></p>", output);
             Assert.Contains("<p><b>patch2</b></p>", output);
@@ -65,6 +66,7 @@ namespace PackSizeEmailGenerator.Tests
             string empty = Directory.CreateTempSubdirectory().FullName;
 
             string output = Run(empty, empty, "patch_ng.txt");
+            Directory.Delete(empty, true);
 
             Assert.Contains("with prefixes missing", output);
             Assert.DoesNotContain("Subject:", output);
@@ -81,6 +83,7 @@ namespace PackSizeEmailGenerator.Tests
             try
             {
                 var prefixes = Prefixgeneration.GeneratePrefixes(file);
+                File.Delete(file);
 
                 Assert.Single(prefixes);
                 Assert.Equal("Levels", prefixes["levels/"]);
