@@ -57,9 +57,7 @@ namespace PackSizeEmailGenerator
 
                     foreach (var result in temp)
                     {
-                        string rowdata = rowtemplate;
-                        rowdata = rowdata.Replace("[data]",result.data).Replace("[value]",result.size);
-                        rows += rowdata;
+                        rows += rowtemplate.Replace("[data]",result.data).Replace("[value]",result.size);
                     }
 
                     string title = "";

@@ -87,8 +87,7 @@ namespace PackSizeEmailGenerator
 
                         
 
-                        string ret = helper.GenerateLists(name,blocks);
-                        finalmail += ret;              
+                        finalmail += helper.GenerateLists(name,blocks);
 
                    }
                }
